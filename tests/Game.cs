@@ -30,3 +30,21 @@ public static class Game
 
   public static GameObject Find(string path) { return GameObject.Find(path); }
 }
+
+public static class Select
+{
+  public static Controller Controller { get { return Game.Find("Controller").GetComponent<Controller>(); } }
+
+  // From the title to the stage select.
+  public static string Open(int progress = 0, params (string key, float value)[] saved) {
+    Game.Boot(progress, saved);
+    return Game.Play("wait 3\nclick ButtonStart\nwait 2");
+  }
+
+  // Field changes: d swipes down 20 % of the height, u up.
+  public static string Swipes(string moves) {
+    var lines = new System.Text.StringBuilder();
+    foreach (char m in moves) lines.Append(m == 'd' ? "swipe 360 800 360 544\n" : "swipe 360 544 360 800\n");
+    return Game.Play(lines.ToString().TrimEnd());
+  }
+}
