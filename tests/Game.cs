@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -46,5 +47,49 @@ public static class Select
     var lines = new System.Text.StringBuilder();
     foreach (char m in moves) lines.Append(m == 'd' ? "swipe 360 800 360 544\n" : "swipe 360 544 360 800\n");
     return Game.Play(lines.ToString().TrimEnd());
+  }
+}
+
+public static class Round
+{
+  public static Controller Controller { get { return Select.Controller; } }
+  public static int Stocks { get { return GameObject.FindGameObjectsWithTag("Untagged").Count(o => o.name == "ofudaStock"); } }
+  public static Vector3 Screen(GameObject o) { return Camera.main.WorldToScreenPoint(o.transform.position); }
+  static bool InView(GameObject o) { Vector3 p = Screen(o); return p.z > 0 && p.x > 0 && p.x < 720; }
+
+  // From the title through the stage select (with endless ofuda if asked) to a round that has started.
+  public static string Start(int progress = 0, bool endless = false, params (string key, float value)[] saved) {
+    string output = Select.Open(progress, saved) + (endless ? Select.Swipes("ddddddduuuuuddd") : "");
+    output += Game.Play(progress == 0 ? "tap 360 640\nwait 0.6\ntap 360 640" : "tap 360 640\nwait 0.6");
+    return output + Game.Play("swipe 600 640 240 640\nwait 1\nswipe 600 640 240 640\nwait 1");
+  }
+
+  // Plays on as a player would: picks up ofuda in view, taps the nearest ghost or turns to it.
+  public static string Survive(float seconds) {
+    string output = "";
+    for (float t = 0; t < seconds && Controller.gameStatus == Controller.GameStatus.Start; t += 0.3f) {
+      GameObject ghost = GameObject.FindGameObjectsWithTag("Enemy").Where(e => e.GetComponent<Enemy>()).OrderBy(e => e.transform.position.magnitude).FirstOrDefault();
+      GameObject ofuda = GameObject.FindGameObjectsWithTag("Ofuda").FirstOrDefault(InView);
+      float near = ghost ? ghost.transform.position.magnitude : 99;
+      if (ofuda && near > 5) output += Game.Play(string.Format("tap {0} {1}", Screen(ofuda).x, Screen(ofuda).y));
+      else if (near < 8 && InView(ghost)) output += Game.Play(string.Format("tap {0} {1}", Screen(ghost).x, Screen(ghost).y));
+      else if (near < 8) output += Game.Play(Screen(ghost).x > 360 == Screen(ghost).z > 0 ? "swipe 600 640 240 640" : "swipe 240 640 600 640");
+      output += Game.Play("wait 0.3");
+    }
+    return output;
+  }
+
+  // A finger put down or slid on the screen for some frames, for what happens while it is down.
+  public static void Press(float x, float y, int frames) {
+    Input.mousePosition = new Vector3(x, y);
+    Input.down = !Input.held;
+    Input.held = true;
+    for (int i = 0; i < frames; i++) { Engine.Frame(1 / 30f); Input.down = false; }
+  }
+  public static void Lift() {
+    Input.held = false;
+    Input.up = true;
+    Engine.Frame(1 / 30f);
+    Input.up = false;
   }
 }

@@ -97,25 +97,15 @@ public class StageSelectTests
   public void TheEyelidsFollowTheDragStopPastThirtyPercentAndComeBack() {
     Select.Open(1);
     Transform mabuta1 = Game.Find("Canvas/Mabuta1").transform, mabuta2 = Game.Find("Canvas/Mabuta2").transform;
-    Input.mousePosition = new Vector3(360, 1000);
-    Input.held = Input.down = true;
-    Engine.Frame(1 / 30f);
-    Input.down = false;
-    Input.mousePosition = new Vector3(360, 900);
-    Engine.Frame(1 / 30f);
+    Round.Press(360, 1000, 1);
+    Round.Press(360, 900, 1);
     Assert.True(mabuta1.position.y < 640 && mabuta2.position.y > 640);
-    Input.mousePosition = new Vector3(360, 500);
-    Engine.Frame(1 / 30f);
-    Input.mousePosition = new Vector3(360, 100);
-    Engine.Frame(1 / 30f);
+    Round.Press(360, 500, 1);
+    Round.Press(360, 100, 1);
     float stopped = mabuta1.position.y;
-    Input.mousePosition = new Vector3(360, 50);
-    Engine.Frame(1 / 30f);
+    Round.Press(360, 50, 1);
     Assert.Equal(stopped, mabuta1.position.y);
-    Input.held = false;
-    Input.up = true;
-    Engine.Frame(1 / 30f);
-    Input.up = false;
+    Round.Lift();
     Assert.Equal(new Vector3(360, 640), mabuta1.position);
     Assert.Equal(new Vector3(360, 640), mabuta2.position);
 

@@ -52,7 +52,7 @@ public class Eventer : MonoBehaviour {
                 GetComponent<Blocker>().Enabled(10);
             }
 
-            GetComponent<Guide>().DeleteGesture();
+            GetComponent<Guide>().GetGesture(Guide.GestureType.TapEnemy);
             break;
         default:
             break;
