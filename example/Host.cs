@@ -297,7 +297,9 @@ public static class Host
   static GameObject BlockerPrefab() {
     GameObject o = Make("Blocker");
     Ui("Image", o);
-    Ui("Damaged", o).AddComponent<Damaged>();
+    GameObject damaged = Ui("Damaged", o);
+    damaged.GetComponent<Image>().color = new Color(1, 1, 1, 0);
+    damaged.AddComponent<Damaged>();
     return Engine.Prefab(o);
   }
 }
