@@ -527,7 +527,7 @@ public class Controller : MonoBehaviour
         // ここから結果画面
         gameStatus = GameStatus.GameOver;
 
-        storageController.SaveByResult(false, timer, deployController.killCount, 0);
+        storageController.SaveByResult(false, timer, deployController.killCount, stageNum);
         socialManager.CheckAchievements ();
 
         // コンパス消す
