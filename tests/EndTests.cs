@@ -2,12 +2,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game;
 
 public class EndTests
 {
-  static bool Active(string path) { return Game.Find(path); }
-  static string Sprite(string path) { return Game.Find(path).GetComponent<Image>().sprite.name; }
-  static Transform Player { get { return Game.Find("Player").transform; } }
 
   // A round on the field that the progress opens, played to the clear with the clock moved on.
   static string Clear(int progress, params (string key, float value)[] saved) {
@@ -60,7 +58,7 @@ public class EndTests
     Clear(1);
     string output = Game.Play("wait 1\nclick Panel\nwait 1");
     Assert.Contains("Sound: block on Blocker(Clone)", output);
-    Assert.Equal(40, Player.eulerAngles.x, 1);
+    Assert.Equal(40, Round.Player.eulerAngles.x, 1);
     Assert.Equal("mail", Sprite("Canvas/Info"));
     Image blocker = Game.Find("Canvas/Blocker(Clone)/Image").GetComponent<Image>();
     Game.Play("wait 2.4");
@@ -96,7 +94,7 @@ public class EndTests
     Assert.False(Active("Canvas/Result"));
     Game.Play("wait 2");
     Assert.True(Active("Canvas/Result"));
-    Assert.Equal(0, Mathf.DeltaAngle(side, Player.eulerAngles.y), 0);
+    Assert.Equal(0, Mathf.DeltaAngle(side, Round.Player.eulerAngles.y), 0);
   }
 
   [Fact]

@@ -30,6 +30,8 @@ public static class Game
   }
 
   public static GameObject Find(string path) { return GameObject.Find(path); }
+  public static bool Active(string path) { return Find(path); }
+  public static string Sprite(string path) { return Find(path).GetComponent<UnityEngine.UI.Image>().sprite.name; }
 }
 
 public static class Select
@@ -53,6 +55,7 @@ public static class Select
 public static class Round
 {
   public static Controller Controller { get { return Select.Controller; } }
+  public static Transform Player { get { return Game.Find("Player").transform; } }
   public static int Stocks { get { return GameObject.FindGameObjectsWithTag("Untagged").Count(o => o.name == "ofudaStock"); } }
   public static Vector3 Screen(GameObject o) { return Camera.main.WorldToScreenPoint(o.transform.position); }
   static bool InView(GameObject o) { Vector3 p = Screen(o); return p.z > 0 && p.x > 0 && p.x < 720; }

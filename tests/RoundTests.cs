@@ -2,12 +2,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game;
 
 public class RoundTests
 {
-  static bool Active(string path) { return Game.Find(path); }
-  static string Sprite(string path) { return Game.Find(path).GetComponent<Image>().sprite.name; }
-  static Transform Player { get { return Game.Find("Player").transform; } }
   static Enemy Ghost { get { return GameObject.FindGameObjectsWithTag("Enemy").Select(e => e.GetComponent<Enemy>()).First(e => e); } }
 
   [Fact]
@@ -22,7 +20,7 @@ public class RoundTests
     Assert.False(Camera.main.GetComponent<BlurEffect>().enabled);
 
     Game.Play("swipe 600 640 240 640\nwait 1");
-    Assert.Equal(90, Player.eulerAngles.y, 0);
+    Assert.Equal(90, Round.Player.eulerAngles.y, 0);
     Assert.Equal(Controller.GameStatus.Ready, Round.Controller.gameStatus);
     output = Game.Play("swipe 600 640 240 640\nwait 0.1");
     Assert.Equal(Controller.GameStatus.Start, Round.Controller.gameStatus);
@@ -103,7 +101,6 @@ public class RoundTests
 
 public class RoundHazardTests
 {
-  static Transform Player { get { return Game.Find("Player").transform; } }
   static PlayerController Walk { get { return Game.Find("Player").GetComponent<PlayerController>(); } }
 
   [Fact]
@@ -116,13 +113,13 @@ public class RoundHazardTests
     Assert.False(Walk.enabled);
     Assert.Equal("tap", Game.Find("Enemies/Blocker/Guide").GetComponent<Image>().sprite.name);
     Game.Play("wait 1\ntap 100 100");
-    Assert.Equal(40, Player.eulerAngles.x, 1);
+    Assert.Equal(40, Round.Player.eulerAngles.x, 1);
     Assert.True(blocker.transform.FindChild("Image").localScale.x < 1);
     Assert.Contains("Sound: kill", Game.Play("wait 0.2\ntap 100 100\nwait 0.2\ntap 100 100"));
     Assert.Equal(1, Round.Controller.GetComponent<Blocker>().killCount);
     Game.Play("wait 0.6");
     Assert.True(Walk.enabled);
-    Assert.Equal(0, Mathf.DeltaAngle(0, Player.eulerAngles.x), 1);
+    Assert.Equal(0, Mathf.DeltaAngle(0, Round.Player.eulerAngles.x), 1);
     Game.Play("wait 0.5");
     Assert.False(blocker);
   }
@@ -137,8 +134,8 @@ public class RoundHazardTests
     Assert.False(Walk.enabled);
     Game.Play("wait 1");
     Assert.True(Walk.enabled);
-    Assert.NotEqual(180, Player.eulerAngles.y, 0);
-    Assert.Equal(0, Player.eulerAngles.y % 90, 1);
+    Assert.NotEqual(180, Round.Player.eulerAngles.y, 0);
+    Assert.Equal(0, Round.Player.eulerAngles.y % 90, 1);
   }
 }
 
@@ -197,7 +194,6 @@ public class FieldEventTests
 
 public class PlayerTests
 {
-  static Transform Player { get { return Game.Find("Player").transform; } }
 
   [Fact]
   public void TheCompassTurnsWithThePlayerTheSpotlightWithThePhoneAndTheDamagedGhostBlinks() {
@@ -242,15 +238,15 @@ public class PlayerTests
   [Fact]
   public void PlayerWalkControllerWalksTurnsAndPicksUpOfuda() {
     Round.Start(1);
-    Player.GetComponent<PlayerController>().enabled = false;
-    PlayerWalkController walk = Player.gameObject.AddComponent<PlayerWalkController>();
+    Round.Player.GetComponent<PlayerController>().enabled = false;
+    PlayerWalkController walk = Round.Player.gameObject.AddComponent<PlayerWalkController>();
     walk.ofudaController = Round.Controller.GetComponent<Ofuda>();
     Game.Play("swipe 360 400 360 800\nwait 0.6");
-    Assert.Equal(new Vector3(0, 0, -2), Player.position);
+    Assert.Equal(new Vector3(0, 0, -2), Round.Player.position);
     Game.Play("swipe 600 640 240 640\nwait 1.1");
-    Assert.Equal(90, Player.eulerAngles.y, 1);
+    Assert.Equal(90, Round.Player.eulerAngles.y, 1);
     GameObject ofuda = GameObject.FindGameObjectsWithTag("Ofuda").Single();
-    ofuda.transform.position = Player.position + Player.rotation * Vector3.forward * 3 + Vector3.down * 0.9f;
+    ofuda.transform.position = Round.Player.position + Round.Player.rotation * Vector3.forward * 3 + Vector3.down * 0.9f;
     Game.Play(string.Format("tap {0} {1}\nwait 0.1", Round.Screen(ofuda).x, Round.Screen(ofuda).y));
     Assert.False(ofuda);
     Assert.Equal(6, Round.Stocks);

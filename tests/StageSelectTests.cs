@@ -2,11 +2,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game;
 
 public class StageSelectTests
 {
-  static bool Active(string path) { return Game.Find(path); }
-  static string Sprite(string path) { return Game.Find(path).GetComponent<Image>().sprite.name; }
 
   [Fact]
   public void FirstStartShowsTheOfficeThenTheTutorialThenGetsReady() {
@@ -90,7 +89,7 @@ public class StageSelectTests
     Assert.Contains("Sound: select1", output);
     Game.Play("tap 360 640\nwait 0.6\nswipe 600 640 240 640\nwait 1\nswipe 600 640 240 640\nwait 1.5\ntap 360 640\nwait 0.6");
     Assert.Equal(1, Select.Controller.GetComponent<Deployer>().killCount);
-    Assert.Equal(10, GameObject.FindGameObjectsWithTag("Untagged").Count(o => o.name == "ofudaStock"));
+    Assert.Equal(10, Round.Stocks);
   }
 
   [Fact]

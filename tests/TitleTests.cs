@@ -1,10 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game;
 
 public class TitleTests
 {
-  static bool Active(string path) { return Game.Find(path); }
 
   [Fact]
   public void TheTitleFadesInWithOneFlurryAndTheCamerasTakeTurns() {
