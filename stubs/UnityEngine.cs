@@ -177,7 +177,6 @@ namespace UnityEngine
       parentTransform = p;
       if (p) p.children.Add(this); else Engine.Join(gameObject);
       if (worldPositionStays) { position = pos; rotation = rot; }
-      if (gameObject.activeInHierarchy && !Engine.building) Engine.Wake(gameObject);
     }
 
     public Vector3 TransformPoint(Vector3 p) {
@@ -200,8 +199,6 @@ namespace UnityEngine
     public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
     public Transform FindChild(string name) { return children.FirstOrDefault(c => c.gameObject.name == name); }
-    public int childCount { get { return children.Count; } }
-    public Transform GetChild(int index) { return children[index]; }
     public void SetAsFirstSibling() { if (parent) { parent.children.Remove(this); parent.children.Insert(0, this); } }
     public void SetAsLastSibling() { if (parent) { parent.children.Remove(this); parent.children.Add(this); } }
 

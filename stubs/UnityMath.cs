@@ -144,13 +144,11 @@ namespace UnityEngine
   {
     public const float PI = (float)Math.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI;
     public static float Abs(float f) { return Math.Abs(f); }
-    public static int Abs(int i) { return Math.Abs(i); }
     public static float Round(float f) { return (float)Math.Round(f); }
     public static int RoundToInt(float f) { return (int)Math.Round(f); }
     public static int FloorToInt(float f) { return (int)Math.Floor(f); }
     public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
     public static float Clamp01(float v) { return Clamp(v, 0, 1); }
-    public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
     public static float Repeat(float t, float length) { return t - (float)Math.Floor(t / length) * length; }
     public static float DeltaAngle(float current, float target) {
       float d = Repeat(target - current, 360);
