@@ -66,7 +66,8 @@ public static class Host
     Frame(false, false, true);
   }
 
-  static void Frame(bool held, bool down, bool up) {
+  // One frame with the finger held, put down or lifted.
+  public static void Frame(bool held, bool down, bool up) {
     Input.held = held; Input.down = down; Input.up = up;
     Engine.Frame(dt);
   }

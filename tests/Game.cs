@@ -85,14 +85,8 @@ public static class Round
   // A finger put down or slid on the screen for some frames, for what happens while it is down.
   public static void Press(float x, float y, int frames) {
     Input.mousePosition = new Vector3(x, y);
-    Input.down = !Input.held;
-    Input.held = true;
-    for (int i = 0; i < frames; i++) { Engine.Frame(1 / 30f); Input.down = false; }
+    bool down = !Input.held;
+    for (int i = 0; i < frames; i++) Host.Frame(true, down && i == 0, false);
   }
-  public static void Lift() {
-    Input.held = false;
-    Input.up = true;
-    Engine.Frame(1 / 30f);
-    Input.up = false;
-  }
+  public static void Lift() { Host.Frame(false, false, true); }
 }
