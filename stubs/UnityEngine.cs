@@ -255,9 +255,13 @@ namespace UnityEngine
       Call("Awake");
     }
 
+    int invokesCancelled;
+    public void CancelInvoke() { invokesCancelled++; }
+
     public void Invoke(string methodName, float time) {
+      int cancelled = invokesCancelled;
       Engine.invokes.Add(new KeyValuePair<float, Action>(Engine.time + time, () => {
-        if (!destroyed && !Call(methodName))
+        if (!destroyed && cancelled == invokesCancelled && !Call(methodName))
           Debug.LogError(string.Format("Trying to Invoke method: {0}.{1} couldn't be called.", GetType().Name, methodName));
       }));
     }

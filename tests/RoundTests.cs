@@ -171,6 +171,16 @@ public class FieldEventTests
   }
 
   [Fact]
+  public void AfterALossAndRetryTheOfficeHauntsOnItsOwnClock() {
+    Round.Start(0, false, ("MaxTime_0", 45));
+    Game.Play("wait 16\nclick Retry\nwait 2\ntap 360 640\nwait 0.6\ntap 360 640\nwait 1");
+    Game.Play("swipe 600 640 240 640\nwait 1\nswipe 600 640 240 640");
+    Assert.DoesNotContain("Sound: ashtray", Game.Play("wait 5"));
+    Assert.Equal(Controller.GameStatus.Start, Round.Controller.gameStatus);
+    Assert.False(Field("Field_0").GetComponent<Office>().ghost.activeSelf);
+  }
+
+  [Fact]
   public void TheTunnelLightsPlayAndTheCanRollsInAndStartsOver() {
     Round.Start(1);
     Tunnel tunnel = Field("Field_1").GetComponent<Tunnel>();

@@ -52,6 +52,8 @@ public class StageSelectTests
   [Fact]
   public void ATapOnAnUnlockedScreenGetsReadyWithoutTheTutorial() {
     Select.Open(1);
+    Game.Play("hold 360 640 2");
+    Assert.Equal(Controller.GameStatus.Select, Select.Controller.gameStatus);
     string output = Game.Play("tap 360 640");
     Assert.Contains("Sound: select", output);
     Assert.True(Active("Canvas/Tapped"));

@@ -43,6 +43,7 @@ public class Office : MonoBehaviour {
         player = GameObject.Find("Player").gameObject;
 
         isStarted = false;
+        CancelInvoke();
         floorLight.light.intensity = 3;
         roomLight1.light.color = Color.white;
         roomLight2.light.color = Color.white;

@@ -265,6 +265,7 @@ public class Controller : MonoBehaviour
           clickEnd = clickStart = Input.mousePosition;
           modeTimer = 1.5f;
         }
+        modeTimer -= Time.deltaTime;
 
         if(!lockMabuta) {
           if(Mathf.Abs(clickStart.y - clickEnd.y) <= (Screen.height * 0.3f)) {
