@@ -63,7 +63,12 @@ public static class Round
   // From the title through the stage select (with endless ofuda if asked) to a round that has started.
   public static string Start(int progress = 0, bool endless = false, params (string key, float value)[] saved) {
     string output = Select.Open(progress, saved) + (endless ? Select.Swipes("ddddddduuuuuddd") : "");
-    output += Game.Play(progress == 0 ? "tap 360 640\nwait 0.6\ntap 360 640" : "tap 360 640\nwait 0.6");
+    return output + Begin(progress == 0);
+  }
+
+  // From the stage select, through the tutorial if it shows, to a round that has started.
+  public static string Begin(bool tutorial) {
+    string output = Game.Play(tutorial ? "tap 360 640\nwait 0.6\ntap 360 640" : "tap 360 640\nwait 0.6");
     return output + Game.Play("swipe 600 640 240 640\nwait 1\nswipe 600 640 240 640\nwait 1");
   }
 

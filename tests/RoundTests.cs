@@ -173,9 +173,8 @@ public class FieldEventTests
   [Fact]
   public void AfterALossAndRetryTheOfficeHauntsOnItsOwnClock() {
     Round.Start(0, false, ("MaxTime_0", 45));
-    Game.Play("wait 16\nclick Retry\nwait 2\ntap 360 640\nwait 0.6\ntap 360 640\nwait 1");
-    Game.Play("swipe 600 640 240 640\nwait 1\nswipe 600 640 240 640");
-    Assert.DoesNotContain("Sound: ashtray", Game.Play("wait 5"));
+    Game.Play("wait 16\nclick Retry\nwait 2");
+    Assert.DoesNotContain("Sound: ashtray", Round.Begin(true) + Game.Play("wait 4"));
     Assert.Equal(Controller.GameStatus.Start, Round.Controller.gameStatus);
     Assert.False(Field("Field_0").GetComponent<Office>().ghost.activeSelf);
   }
