@@ -25,15 +25,15 @@ public class Office : MonoBehaviour {
     private Controller controller;
     private GameObject player;
 
-    private Vector3 ashtrayPosision;
+    private Vector3 ashtrayPosition;
     private Vector3 ashtrayAngle;
     private bool isStarted;
-    private float sprkleTime;
+    private float sparkleTime;
     
     // Use this for initialization
     private void Awake () {
         controller = GameObject.Find("Controller").GetComponent<Controller>();
-        ashtrayPosision = ashtray.transform.position;
+        ashtrayPosition = ashtray.transform.position;
         ashtrayAngle = ashtray.transform.eulerAngles;
     }
 
@@ -56,7 +56,7 @@ public class Office : MonoBehaviour {
         ghost.SetActive(false);
         smoker.SetActive(false);
 
-        ashtray.transform.position = ashtrayPosision;
+        ashtray.transform.position = ashtrayPosition;
         ashtray.transform.eulerAngles = ashtrayAngle;
         ashtray.rigidbody.isKinematic = false;
 
@@ -132,12 +132,12 @@ public class Office : MonoBehaviour {
         } else {
             floorLight.light.intensity = Random.Range(0.8f,1.0f);
 
-            if (sprkleTime > 0) {
+            if (sparkleTime > 0) {
                 time = 0.05f;
-                sprkleTime -= time;
+                sparkleTime -= time;
             } else {
                 time = Random.Range(0.1f, 2.0f);
-                sprkleTime = Random.Range(0.05f, 0.2f);
+                sparkleTime = Random.Range(0.05f, 0.2f);
             }
         }
 

@@ -1,13 +1,13 @@
 using UnityEngine;
 
 public class TunnelCan : MonoBehaviour {
-    private Vector3 canPosision;
+    private Vector3 canPosition;
     private Vector3 canAngle;
 
     private Vector3 beforePosition;
 
     private void Awake() {
-        canPosision = transform.position;
+        canPosition = transform.position;
         canAngle = transform.eulerAngles;
     }
     
@@ -27,7 +27,7 @@ public class TunnelCan : MonoBehaviour {
     }
     
     public void Reset () {
-        transform.position = canPosision;
+        transform.position = canPosition;
         transform.eulerAngles = canAngle;
         gameObject.rigidbody.velocity = Vector3.zero;
     }
