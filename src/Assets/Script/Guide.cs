@@ -148,15 +148,15 @@ public class Guide : MonoBehaviour {
   }
 
   private void FadeOutInfo(float val) {
-    Transform infoObj = canvas.transform.FindChild("Info");
-    GameObject guideObj = infoObj.gameObject;
-    Color imageColor = guideObj.GetComponent<Image>().color;
+    Transform info = canvas.transform.FindChild("Info");
+    GameObject infoObj = info.gameObject;
+    Color imageColor = infoObj.GetComponent<Image>().color;
 
     if (val == 0) {
-      Destroy(guideObj);
+      Destroy(infoObj);
     } else {
       imageColor.a = val;
-      guideObj.GetComponent<Image>().color = imageColor;
+      infoObj.GetComponent<Image>().color = imageColor;
     }
   }
 

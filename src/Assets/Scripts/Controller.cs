@@ -643,8 +643,8 @@ public class Controller : MonoBehaviour
 
     private void Tapped() {
       GameObject tapped = new GameObject("Tapped");
-      float tmpRate = Screen.width * 0.3f;
-      tapped.AddComponent<Image>().rectTransform.sizeDelta = new Vector2(tmpRate, tmpRate);
+      float tappedSize = Screen.width * 0.3f;
+      tapped.AddComponent<Image>().rectTransform.sizeDelta = new Vector2(tappedSize, tappedSize);
       tapped.transform.SetParent(canvas.transform);
       tapped.transform.position = new Vector2(clickEnd.x, clickEnd.y);
       tapped.GetComponent<Image>().sprite = tappedSprite;
