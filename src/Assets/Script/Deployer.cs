@@ -30,7 +30,7 @@ public class Deployer : MonoBehaviour {
         float distance = 99.9f;
         GameObject nearGhost = null;
         foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("Enemy")) {
-            float value = Vector3.Distance(enemy.transform.position,new Vector3(0,0,0));
+            float value = Vector3.Distance(enemy.transform.position,Vector3.zero);
 
             if (value < 5) {
                 cautionCount++;

@@ -64,7 +64,7 @@ public class Enemy : MonoBehaviour {
     private void Touched() {
         touched = true;
         gameObject.AddComponent<Vibration>().timer = 0.2f;
-        gameObject.renderer.material.color = new Color(1,1,1);
+        gameObject.renderer.material.color = Color.white;
         gameObject.collider.enabled = true;
 
         // ゴーストをすべて削除

@@ -212,7 +212,7 @@ public class Controller : MonoBehaviour
         img.rectTransform.sizeDelta = new Vector2(600, 120);
         img.sprite = fieldNameSprites[0];
         img.color  = Color.white;
-        img.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+        img.transform.localScale = Vector3.one;
       }
      
       PlayBGM(selectBGM);
@@ -365,8 +365,8 @@ public class Controller : MonoBehaviour
 
       Image img = infoPanel.AddComponent<Image>();
       img.sprite = tutorialSprite;
-      img.GetComponent<Image>().rectTransform.position = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
-      img.GetComponent<Image>().rectTransform.sizeDelta = new Vector2(Mathf.RoundToInt(Screen.width * 0.8f), Mathf.RoundToInt(Screen.width * 1.42f));
+      img.rectTransform.position = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+      img.rectTransform.sizeDelta = new Vector2(Mathf.RoundToInt(Screen.width * 0.8f), Mathf.RoundToInt(Screen.width * 1.42f));
       guideController.DeleteGesture();
 
       gameStatus = GameStatus.Tutorial;

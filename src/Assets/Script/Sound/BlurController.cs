@@ -15,7 +15,7 @@ public class BlurController : MonoBehaviour {
   void Start() {
     blur = gameObject.GetComponent<BlurEffect>();
     blur.enabled = true;
-    blur.iterations = (int)Mathf.Round(startIterations);
+    blur.iterations = startIterations;
     blur.blurSpread = blurSpread;
 
     iterations = startIterations;

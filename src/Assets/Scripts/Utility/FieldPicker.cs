@@ -91,7 +91,7 @@ public class FieldPicker : MonoBehaviour
 						float height = fieldNameBase.y * (Screen.height - distance * 4) / Screen.height;
 
 						fieldNames [i].GetComponent<Image> ().rectTransform.sizeDelta = new Vector2 (width, height);
-						fieldNames [i].transform.localScale = new Vector3 (1, 1, 1);
+						fieldNames [i].transform.localScale = Vector3.one;
 				}
 		}
 	
