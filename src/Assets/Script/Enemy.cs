@@ -75,7 +75,7 @@ public class Enemy : MonoBehaviour {
         }
 
         // 含み笑いコマンド非表示
-        GameObject.Find("Canvas").gameObject.transform.FindChild("TappedGhost").gameObject.SetActive(false);
+        GameObject.Find("Canvas").transform.FindChild("TappedGhost").gameObject.SetActive(false);
 
         // 御札.Particle
         player.transform.FindChild("OfudaParticle").gameObject.SetActive(false);

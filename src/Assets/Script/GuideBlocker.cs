@@ -4,7 +4,7 @@ public class GuideBlocker : MonoBehaviour {
 
   // Use this for initialization
   void Start() {
-    transform.SetParent(GameObject.Find("Enemies/Blocker").gameObject.transform);
+    transform.SetParent(GameObject.Find("Enemies/Blocker").transform);
     gameObject.transform.position = new Vector2(Screen.width * 0.6f, Screen.height * 0.3f);
     TapAnimation();
     Destroy(gameObject, 7f);
@@ -12,7 +12,7 @@ public class GuideBlocker : MonoBehaviour {
 
   // Update is called once per frame
   void Update() {
-    if (GameObject.Find("Controller").gameObject.GetComponent<Blocker>().killCount > 0) {
+    if (GameObject.Find("Controller").GetComponent<Blocker>().killCount > 0) {
       gameObject.SetActive(false);
     }
   }

@@ -11,7 +11,7 @@ public class GuideEnemy : MonoBehaviour {
 
   // Update is called once per frame
   void Update() {
-    if (GameObject.Find("Controller").gameObject.GetComponent<Deployer>().killCount > 0) {
+    if (GameObject.Find("Controller").GetComponent<Deployer>().killCount > 0) {
       gameObject.SetActive(false);
     }
   }

@@ -40,7 +40,7 @@ public class Office : MonoBehaviour {
     private void Start () {
         RenderSettings.fog = false;
         RenderSettings.ambientLight = new Color(0.5f, 0.5f, 0.5f, 1.0f);
-        player = GameObject.Find("Player").gameObject;
+        player = GameObject.Find("Player");
 
         isStarted = false;
         CancelInvoke();

@@ -60,7 +60,7 @@ public class Ofuda : MonoBehaviour {
     ofudaObj = (GameObject)Instantiate(ofudaPrefab);
     ofudaObj.transform.position = GetPosition();
     ofudaObj.transform.eulerAngles = new Vector3(0, 45, 0);
-    ofudaObj.transform.SetParent(GameObject.Find("Fields").gameObject.transform);
+    ofudaObj.transform.SetParent(GameObject.Find("Fields").transform);
     ofudaObj.name = "Ofuda";
     ofudaObj.tag = "Ofuda";
 

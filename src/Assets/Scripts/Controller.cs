@@ -166,7 +166,7 @@ public class Controller : MonoBehaviour
       // 帯の初期状態
       iTween.ScaleTo(canvas.transform.FindChild("Mabuta1").gameObject, iTween.Hash("y", 1f, "time", 0.1f));
       iTween.ScaleTo(canvas.transform.FindChild("Mabuta2").gameObject, iTween.Hash("y", 1f, "time", 0.1f));
-      mabutaBase = canvas.transform.FindChild("Mabuta1").gameObject.transform.position;
+      mabutaBase = canvas.transform.FindChild("Mabuta1").position;
       // resultを初期化
       result.SetActive(false);
       score.SetActive(false);
@@ -398,7 +398,7 @@ public class Controller : MonoBehaviour
       player.transform.FindChild("MainCamera").gameObject.SetActive(true);
       SetBlur(10, 0, 0.5f);
       player.transform.FindChild("Spotlight").gameObject.SetActive(true);
-      player.transform.FindChild("Spotlight").gameObject.transform.eulerAngles = Vector3.zero;
+      player.transform.FindChild("Spotlight").eulerAngles = Vector3.zero;
       canvas.transform.FindChild("Compass").gameObject.SetActive(true);
       canvas.transform.FindChild("CompassArrow").gameObject.SetActive(true);
 

@@ -33,7 +33,7 @@ public class FieldPicker : MonoBehaviour
 		void Start ()
 		{
 				changeIntervalY = Screen.height * 0.3f;
-				controller = GameObject.Find ("Controller").gameObject.GetComponent<Controller> ();
+				controller = GameObject.Find ("Controller").GetComponent<Controller> ();
 
 				fieldNames = new GameObject[fieldRollCount];
 				fieldNameBase = new Vector2 (600, 120);

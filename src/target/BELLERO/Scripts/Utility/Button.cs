@@ -19,8 +19,8 @@ public class Button : MonoBehaviour
 		public void Action ()
 		{
 				// リザルトがクリック音を消すと怒られるので・・
-				Controller controller = GameObject.Find ("Controller").gameObject.GetComponent<Controller> ();
-				GameObject.Find ("Controller").gameObject.GetComponent<AdManager> ().HideBannerAd ();
+				Controller controller = GameObject.Find ("Controller").GetComponent<Controller> ();
+				GameObject.Find ("Controller").GetComponent<AdManager> ().HideBannerAd ();
 				controller.PlaySE (clickSE);
 
 				Invoke ("ActionEvent", 0.5f);
@@ -28,7 +28,7 @@ public class Button : MonoBehaviour
 		
 		private void ActionEvent ()
 		{
-				Controller controller = GameObject.Find ("Controller").gameObject.GetComponent<Controller> ();
+				Controller controller = GameObject.Find ("Controller").GetComponent<Controller> ();
 				string message = " http://link.example/a http://link.example/b #アプリ #ゲーム #心霊交差点";
 				if (controller.isClear) {
 						string field = "オフィス";

@@ -11,7 +11,7 @@ public class Score : MonoBehaviour
 		
 		public void Show ()
 		{
-				Controller controller = GameObject.Find ("Controller").gameObject.GetComponent<Controller> ();
+				Controller controller = GameObject.Find ("Controller").GetComponent<Controller> ();
 				score = controller.timer;
 
 				iTween.ValueTo (this.gameObject, iTween.Hash ("from", 0, "to", score, "time", 0.5f, "onupdate", "Convert"));
