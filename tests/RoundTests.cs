@@ -86,6 +86,11 @@ public class RoundTests
     Assert.True(stock.Increment() && stock.Increment() && stock.Increment() && stock.Increment() && stock.Increment());
     Assert.False(stock.Increment());
     Assert.Equal(10, Round.Stocks);
+    GameObject more = GameObject.FindGameObjectsWithTag("Ofuda").Single();
+    more.transform.position = Round.Player.rotation * Vector3.forward * 4 + Vector3.down * 0.9f;
+    Game.Play(string.Format("tap {0} {1}\nwait 2", Round.Screen(more).x, Round.Screen(more).y));
+    Assert.True(more && more.tag == "Ofuda");
+    Assert.Equal(10, Round.Stocks);
   }
 
   [Fact]
@@ -259,5 +264,11 @@ public class PlayerTests
     Game.Play(string.Format("tap {0} {1}\nwait 0.1", Round.Screen(ofuda).x, Round.Screen(ofuda).y));
     Assert.False(ofuda);
     Assert.Equal(6, Round.Stocks);
+    while (walk.ofudaController.Increment()) { }
+    walk.ofudaController.Deploy();
+    ofuda = GameObject.FindGameObjectsWithTag("Ofuda").Single();
+    ofuda.transform.position = Round.Player.position + Round.Player.rotation * Vector3.forward * 3 + Vector3.down * 0.9f;
+    Game.Play(string.Format("tap {0} {1}\nwait 0.1", Round.Screen(ofuda).x, Round.Screen(ofuda).y));
+    Assert.True(ofuda);
   }
 }

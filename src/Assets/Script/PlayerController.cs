@@ -53,8 +53,8 @@ public class PlayerController : MonoBehaviour {
             }
             break;
           case "Ofuda":
+            if (!ofudaController.Increment()) break;
             hit.collider.tag = "Untagged";
-            ofudaController.Increment();
             hit.transform.FindChild("Particle").gameObject.SetActive(true);
             iTween.FadeTo(hit.transform.FindChild("OfudaImage").gameObject, iTween.Hash("a", 0, "time", 0.1f));
             Destroy(hit.collider.gameObject, 1.5f);

@@ -26,8 +26,8 @@ public class PlayerWalkController : MonoBehaviour
 			RaycastHit hit;
 			if (Physics.Raycast (ray.origin, ray.direction, out hit)) {
 				if (hit.collider.tag == "Ofuda") {
-					ofudaController.Increment ();
-					Destroy (hit.collider.gameObject);
+					if (ofudaController.Increment ())
+						Destroy (hit.collider.gameObject);
 
 					return;
 				}
