@@ -26,6 +26,7 @@ namespace GoogleMobileAds.Api
     public BannerView(string adUnitId, AdSize size, AdPosition position) { unitId = adUnitId; }
     public void LoadAd(AdRequest request) { Debug.Log("Ad: banner shown " + unitId); }
     public void Hide() { Debug.Log("Ad: banner hidden " + unitId); }
+    public void Destroy() { Debug.Log("Ad: banner destroyed " + unitId); }
   }
 
   public class InterstitialAd
@@ -36,6 +37,7 @@ namespace GoogleMobileAds.Api
     public void LoadAd(AdRequest request) { loaded = true; }
     public bool IsLoaded() { return loaded; }
     public void Show() { Debug.Log("Ad: interstitial shown " + unitId); }
+    public void Destroy() { Debug.Log("Ad: interstitial destroyed " + unitId); }
   }
 }
 

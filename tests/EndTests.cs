@@ -107,12 +107,13 @@ public class EndTests
     string message = "お手軽なのに超リアルな心霊ゲーム！「心霊交差点」トンネルで30秒逃げ切った！ http://link.example/a http://link.example/b #アプリ #ゲーム #心霊交差点";
     Assert.Contains("Application.OpenURL: http://twitter.com/intent/tweet?text=" + WWW.EscapeURL(message), Game.Play("wait 0.2"));
     Assert.Contains("SocialConnector.Share: " + message, Game.Play("click Feed\nwait 0.6"));
-    Game.Play("click Retry\nwait 1.5");
+    Assert.Contains("Ad: interstitial destroyed", Game.Play("click Retry\nwait 1.5"));
     Assert.Equal(Controller.GameStatus.Select, Round.Controller.gameStatus);
     Assert.Empty(GameObject.FindGameObjectsWithTag("Ofuda"));
     Assert.Empty(GameObject.FindGameObjectsWithTag("Enemy"));
     Assert.True(Round.Controller.GetComponent<FieldPicker>());
     Assert.False(Active("Canvas/Result"));
+    Assert.Contains("Ad: banner destroyed", Round.Begin(false) + Game.Play("wait 13"));
   }
 
   [Fact]

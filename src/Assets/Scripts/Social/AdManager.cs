@@ -10,6 +10,9 @@ public class AdManager : MonoBehaviour
 		{
 				string unitId = "YOUR_INTERSTITIAL_AD_UNIT_ID";
 
+				if (interstitial != null) {
+						interstitial.Destroy ();
+				}
 				this.interstitial = new InterstitialAd (unitId);
 				AdRequest request = new AdRequest.Builder ().Build ();
 				interstitial.LoadAd (request);
@@ -19,6 +22,9 @@ public class AdManager : MonoBehaviour
 		{
 				string adUnitId = "YOUR_BANNER_AD_UNIT_ID";
 
+				if (bannerView != null) {
+						bannerView.Destroy ();
+				}
 				bannerView = new BannerView (adUnitId, AdSize.Banner, AdPosition.Top);
 				AdRequest request = new AdRequest.Builder ().Build ();
 				bannerView.LoadAd (request);
