@@ -13,6 +13,7 @@ public static class Host
 {
   const float dt = 1 / 30f;
   static readonly Dictionary<GameObject, Action> clicks = new Dictionary<GameObject, Action>();
+  static readonly Dictionary<string, int> needs = new Dictionary<string, int> { { "tap", 2 }, { "swipe", 4 }, { "hold", 3 }, { "wait", 1 }, { "tilt", 1 }, { "click", 1 } };
 
   public static void Main() {
     Start();
@@ -34,6 +35,7 @@ public static class Host
     string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
     if (w.Length == 0) return;
     Console.WriteLine("> " + line.Trim());
+    if (needs.TryGetValue(w[0], out int need) && w.Length <= need) w[0] = "help";
     float[] n = w.Skip(1).Select(s => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : 0).ToArray();
     switch (w[0]) {
     case "tap": Touch(new Vector3(n[0], n[1]), new Vector3(n[0], n[1]), 0); break;

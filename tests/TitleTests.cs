@@ -62,4 +62,11 @@ public class TitleTests
     Assert.DoesNotContain("Sound", Game.Play("click ButtonStart\nwait 1"));
     Assert.Equal("Load", Application.loadedLevelName);
   }
+
+  [Fact]
+  public void ALineShortOfNumbersOrANameShowsTheCommandsAndPlayGoesOn() {
+    Game.Boot();
+    Assert.Equal(3, Game.Play("wait 3\ntap 360\nclick\nswipe 1 2 3").Split("commands: tap X Y").Length - 1);
+    Assert.Contains("Sound: select", Game.Play("click ButtonStart"));
+  }
 }
